@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A part that a Pool hands out and takes back once CanRemove is true.
+/// </summary>
+public abstract class IPoolable : MonoBehaviour
+{
+    public abstract bool CanRemove();
+}
