@@ -61,7 +61,10 @@ public class GameSystem : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
+        if (Input.GetMouseButton(0))
+        {
+            HandleDelta(Input.GetAxis("Mouse X"));
+        }
     }
 
     public void InitGame(bool isContinue)

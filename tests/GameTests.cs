@@ -77,6 +77,19 @@ public class GameTests
     }
 
     [Fact]
+    public void ADragStartsTheGameOnceAndTurnsTheMaze()
+    {
+        Scene scene = Start(1);
+
+        scene.Drag(60);
+        Assert.Equal(GameState.game, scene.gameSystem.GetGameState());
+        Assert.Contains(" shown=GameMenu,Settings,Privacy,Leaderboard mazes=-60/0,0/90,0/90", scene.Status());
+        scene.Drag(-30);
+        Assert.Contains(" mazes=-30/0,0/90,0/90", scene.Status());
+        Assert.Equal(1, Count("[VoodooSauce] OnGameStarted"));
+    }
+
+    [Fact]
     public void EachShapeBecomesWallsForEveryCohort()
     {
         Scene scene = Start(1);
