@@ -6,6 +6,8 @@ public class GDPROpenButton : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        GetComponent<Button>().onClick.AddListener(HandleClick);
+        VoodooSauce.IsGDPRApplicable(HandleIsApplicableCheck);
     }
 
     private void HandleClick()

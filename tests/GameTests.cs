@@ -228,6 +228,32 @@ public class GameTests
     }
 
     [Fact]
+    public void PrivacyButtonOpensThePrivacySettingsWhereTheyApply()
+    {
+        Scene scene = Start(1);
+
+        Assert.Null(scene.Click("Privacy"));
+        Assert.Equal(1, Count("[VoodooSauce] ShowGDPRSettings"));
+    }
+
+    [Fact]
+    public void PrivacyButtonHidesWherePrivacySettingsDoNotApply()
+    {
+        VoodooSauce.isGDPRApplicable = false;
+        try
+        {
+            Scene scene = Start(1);
+
+            Assert.Equal("Privacy is not shown", scene.Click("Privacy"));
+            Assert.Contains(" shown=StartMenu,Settings,Leaderboard ", scene.Status());
+        }
+        finally
+        {
+            VoodooSauce.isGDPRApplicable = true;
+        }
+    }
+
+    [Fact]
     public void LeaderboardButtonOpensTheLeaderboard()
     {
         Scene scene = Start(1);
