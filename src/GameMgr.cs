@@ -169,6 +169,7 @@ public class GameMgr : MonoBehaviour
         Debug.Log("游戏结束界面");
         if (adnum < 3)
         {
+            adnum++;
             AndroidJavaClass pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject plugin = pluginClass.GetStatic<AndroidJavaObject>("currentActivity");
             plugin.Call("showInters");

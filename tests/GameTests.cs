@@ -182,6 +182,19 @@ public class GameTests
     }
 
     [Fact]
+    public void EveryFourthFinishAsksForAVideoAd()
+    {
+        Scene scene = Start(1);
+        for (int finished = 1; finished <= 4; finished++)
+        {
+            scene.Wait(11);
+            Assert.Equal(finished == 4 ? 1 : 0, Count("[Android] com.unity3d.player.UnityPlayer.currentActivity hasVideoAds"));
+            Assert.Equal(finished, Count("[Android] com.unity3d.player.UnityPlayer.currentActivity showInters"));
+            scene.Click("Continue");
+        }
+    }
+
+    [Fact]
     public void ANewBandShowsTheNoticeBeforeContinue()
     {
         Scene scene = Start(5);
