@@ -118,7 +118,8 @@ public class Scene
 
     public void Wait(float seconds)
     {
-        for (int frame = 0; frame < Math.Round(seconds / Time.deltaTime); frame++)
+        long frames = (long)Math.Round(seconds / Time.deltaTime);
+        for (long frame = 0; frame < frames; frame++)
         {
             FrameLoop.Frame();
         }

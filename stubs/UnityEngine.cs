@@ -289,7 +289,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time;
+        public static float time { get; internal set; }
 
         public static float deltaTime
         {
