@@ -153,7 +153,7 @@ public class Scene
     public string Status()
     {
         LevelMgr levelMgr = gameMgr.levelMgr;
-        List<string> shown = new List<string>(Array.FindAll(_shownNames, name => GameObject.Find(name) != null));
+        string[] shown = Array.FindAll(_shownNames, name => GameObject.Find(name) != null);
         List<string> poses = new List<string>();
         foreach (Maze maze in mazes)
         {

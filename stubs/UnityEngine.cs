@@ -197,7 +197,7 @@ namespace UnityEngine
         {
             Time.time += Time.deltaTime;
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-            foreach (GameObject o in objects.ToArray())
+            foreach (GameObject o in objects)
             {
                 foreach (Component component in o.components)
                 {
