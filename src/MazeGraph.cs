@@ -561,7 +561,7 @@ public class MazeGraph {
 		bool[] used = new bool[N];
 		List<int> foundVs = new List<int>();
 		bool noProb;
-		while (minDist > 0) {
+		for (; minDist > 0; minDist--) {
 			noProb = false;
 			while (!noProb) {
 				for (x = 0; x < used.Length; x++) {
@@ -804,7 +804,7 @@ public class MazeGraph {
 		bool[] used = new bool[N];
 		List<int> foundVs = new List<int>();
 		bool noProb;
-		while (minDist > 0) {
+		for (; minDist > 0; minDist--) {
 			noProb = false;
 			while (!noProb) {
 				for (x = 0; x < used.Length; x++) {

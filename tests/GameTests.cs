@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -109,6 +110,13 @@ public class GameTests
                 scene.mazes[2].Init(2, 2);
                 Assert.Equal(new[] { 0, 67, 113 }, DirectionsOf(scene.mazes[2]));
             }
+
+            // A target longer than any path found lowers minDist step by step instead of being
+            // tried forever.
+            VoodooSauce.playerCohort = "Square level 7, harder";
+            Task<List<BuildCommand>[]> shapes = Task.Run(() => new[] { new MazeGraph().GenerateTriangle(7, true, 30, true), new MazeGraph().GenerateHexa(7, true, 30, true) });
+            Assert.True(shapes.Wait(10000));
+            Assert.All(shapes.Result, commands => Assert.NotEmpty(commands));
         }
         finally
         {
