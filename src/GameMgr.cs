@@ -79,7 +79,7 @@ public class GameMgr : MonoBehaviour
         }
 
         _curMaze = 0;
-        keeper.gameObject.SetActive(true);
+        keeper.SetActive(true);
         // Stages are stacked 36 units apart going down, and the camera sits 5 units above the
         // current one.
         keeper.transform.position = new Vector3(0, -36 * _curMaze, 0);
@@ -128,7 +128,7 @@ public class GameMgr : MonoBehaviour
             Debug.Log("游戏结束");
 
             StartCoroutine(ShowFinishMenu());
-            keeper.gameObject.SetActive(false);
+            keeper.SetActive(false);
             
         } else
         {
@@ -207,12 +207,12 @@ public class GameMgr : MonoBehaviour
         if (levelMgr.GetLevel() % 5 != 1)
         {
             additionalBallsOutput.gameObject.SetActive(false);
-            continueButton.gameObject.SetActive(true);
+            continueButton.SetActive(true);
         }
         else
         {
-            continueButton.gameObject.SetActive(false);
-            additionalBallsOutput.GetComponent<Text>().text = "+20 颗球";
+            continueButton.SetActive(false);
+            additionalBallsOutput.text = "+20 颗球";
             additionalBallsOutput.gameObject.SetActive(true);
             for (float t = 0; t < 0.5f; t += Time.deltaTime)
             {
@@ -222,7 +222,7 @@ public class GameMgr : MonoBehaviour
 
             additionalBallsOutput.fontSize = 200;
             yield return new WaitForSeconds(1.3f);
-            continueButton.gameObject.SetActive(true);
+            continueButton.SetActive(true);
         }
     }
 
@@ -275,7 +275,7 @@ public class GameMgr : MonoBehaviour
 
         mainCamera.transform.position = new Vector3(0, (5 + -36 * _curMaze), -60);
         keeper.transform.position = new Vector3(0, -36 * _curMaze, 0);
-        keeper.gameObject.SetActive(true);
+        keeper.SetActive(true);
 
         mazes[_curMaze].GenerateBalls();
         mazes[_curMaze].SetTargetXRotation(0, false);
