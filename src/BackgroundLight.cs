@@ -4,12 +4,12 @@ public class BackgroundLight : MonoBehaviour
 {
     private static float intervalLength = 12;
 
-    private float _tl;
+    private float _cycleTime;
 
     // Use this for initialization
     void Awake()
     {
-        _tl = 0;
+        _cycleTime = 0;
     }
 
     void Start()
@@ -20,8 +20,8 @@ public class BackgroundLight : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        _tl += Time.deltaTime;
-        if (_tl > intervalLength) _tl -= intervalLength;
+        _cycleTime += Time.deltaTime;
+        if (_cycleTime > intervalLength) _cycleTime -= intervalLength;
         UpdateTransform();
     }
 
@@ -31,17 +31,17 @@ public class BackgroundLight : MonoBehaviour
     /// </summary>
     private void UpdateTransform()
     {
-        float x = -30;
-        float tl = _tl;
+        float yaw = -30;
+        float foldedTime = _cycleTime;
         // Folds the second half of the cycle back onto the first, so the light returns along the
         // same path.
-        if (tl > intervalLength / 2) tl = intervalLength - tl;
-        float td = intervalLength / 2 * 0.1f;
+        if (foldedTime > intervalLength / 2) foldedTime = intervalLength - foldedTime;
+        float holdTime = intervalLength / 2 * 0.1f;
 
-        if (tl < td) x = -30;
-        else if (tl < intervalLength / 2 - td) x = -30 + 60 * (tl - td) / (intervalLength / 2 - td * 2);
-        else x = 30;
+        if (foldedTime < holdTime) yaw = -30;
+        else if (foldedTime < intervalLength / 2 - holdTime) yaw = -30 + 60 * (foldedTime - holdTime) / (intervalLength / 2 - holdTime * 2);
+        else yaw = 30;
 
-        transform.rotation = Quaternion.Euler(50, x, 0);
+        transform.rotation = Quaternion.Euler(50, yaw, 0);
     }
 }
