@@ -9,7 +9,7 @@ public class GameMgr : MonoBehaviour
     private bool _isStarted;
     private bool _isInTransition;
 
-    // Refrerences
+    // References
     public LevelMgr levelMgr;
 
     public Maze[] mazes;
@@ -38,7 +38,7 @@ public class GameMgr : MonoBehaviour
     public static Color mazeColor;
     public static Color ballColor;
 
-    private int adnum;
+    private int _interstitialCount;
 
     void Awake()
     {
@@ -167,16 +167,16 @@ public class GameMgr : MonoBehaviour
     private IEnumerator ShowFinishMenu()
     {
         Debug.Log("游戏结束界面");
-        if (adnum < 3)
+        if (_interstitialCount < 3)
         {
-            adnum++;
+            _interstitialCount++;
             AndroidJavaClass pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject plugin = pluginClass.GetStatic<AndroidJavaObject>("currentActivity");
             plugin.Call("showInters");
         }
         else
         {
-            adnum = 0;
+            _interstitialCount = 0;
             AndroidJavaClass pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject plugin = pluginClass.GetStatic<AndroidJavaObject>("currentActivity");
             bool hasVideo = plugin.Call<bool>("hasVideoAds");
