@@ -41,7 +41,6 @@ public class GameSystem : MonoBehaviour
         return _gameState;
     }
 
-    // Start is called before the first frame update
     private void Awake()
     {
         // Caps the frame rate at 60; the animations step by Time.deltaTime, so they do not depend
